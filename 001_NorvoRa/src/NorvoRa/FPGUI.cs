@@ -4,9 +4,9 @@ using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
-using ObneLioHelper;
-using ObneLioHelper.BiometricCapture;
-using ObneLioStartup;
+using PrecisionRDServiceHelper;
+using PrecisionRDServiceHelper.BiometricCapture;
+using PrecisionRDServiceStartup;
 using System.Diagnostics;
 
 namespace NorvoRa
@@ -173,13 +173,15 @@ namespace NorvoRa
                 objODataPlatform = new OutputParam();
                 objODataPlatform.txno = objInData.txno;
 
-                // The handle must exist before Invoke can marshal calls to the UI thread. A zero
-                // count exits after one CreateControl attempt; other counts keep retrying until
-                // the handle exists.
+                // The handle must exist before Invoke can marshal calls to the UI thread, and the
+                // dialog's thread creates it: a CreateControl here could create it on this thread
+                // (Mono does, once the dialog is visible), after which Invoke runs here and hangs.
+                // A zero count exits after one check; other counts keep waiting until the handle
+                // exists.
                 while (!IsHandleCreated)
                 {
                     Logger.WriteLog(LOG_TYPE_ERROR, Constant.COMMUNICATION_APPLICATION_HEADER, Constant.CREATING_HANDLE);
-                    CreateControl();
+                    Thread.Sleep(10);
                     if (int.Parse(objInData.fCount) == Constant.ZERO)
                     {
                         break;
@@ -252,7 +254,7 @@ namespace NorvoRa
                 {
                     objOutDataglobal = new OutputParam();
                     objOutDataglobal.txno = objInData.txno;
-                    this.pbFPImage.Image = (Image)Resources2.SuccessBitmap();
+                    this.pbFPImage.Image = (Image)Resources2.SuccessBitmap;
                     // Blocks the calling thread for half a second so the success image is shown
                     // before the buttons appear.
                     Thread.Sleep(500);
@@ -344,7 +346,7 @@ namespace NorvoRa
                 {
                     if (bCaptureCompleated)
                     {
-                        this.pbFPImage.Image = (Image)Resources2.SuccessBitmap();
+                        this.pbFPImage.Image = (Image)Resources2.SuccessBitmap;
                         bCaptureCompleated = false;
                         // After the third of three fingers, fpCount becomes 4, which exceeds
                         // fCount, so packaging runs. GetFinger(4) still returns a finger name, but
@@ -371,7 +373,7 @@ namespace NorvoRa
                     // The flag is cleared so a later capture attempt starts with a fresh state.
                     if (bCaptureFailed)
                     {
-                        this.pbFPImage.Image = (Image)Resources2.SuccessBitmap();
+                        this.pbFPImage.Image = (Image)Resources2.SuccessBitmap;
                         bCaptureFailed = false;
                         break;
                     }
@@ -412,13 +414,13 @@ namespace NorvoRa
                     btnClose.Enabled = flag;
                     if (flag)
                     {
-                        btnClose.BackgroundImage = (Image)Resources2.LogoBitmap();
-                        btnSecondary.BackgroundImage = (Image)Resources2.ErrorBitmap();
+                        btnClose.BackgroundImage = (Image)Resources2.LogoBitmap;
+                        btnSecondary.BackgroundImage = (Image)Resources2.ErrorBitmap;
                     }
                     else
                     {
-                        btnClose.BackgroundImage = (Image)Resources2.ScannerBitmap();
-                        btnSecondary.BackgroundImage = (Image)Resources2.DeviceBitmap();
+                        btnClose.BackgroundImage = (Image)Resources2.ScannerBitmap;
+                        btnSecondary.BackgroundImage = (Image)Resources2.DeviceBitmap;
                     }
                 }
                 ));
@@ -497,7 +499,7 @@ namespace NorvoRa
         {
             try
             {
-                pbFPImage.Image = (Image)Resources2.FingerBitmap();
+                pbFPImage.Image = (Image)Resources2.FingerBitmap;
                 // Two background threads are started: one captures and one waits for the result.
                 // Marking them as background threads means they do not keep the process alive once
                 // the window closes.
@@ -580,7 +582,7 @@ namespace NorvoRa
             // 
             this.pbFPImage.BackColor = System.Drawing.Color.Transparent;
             this.pbFPImage.BackgroundImageLayout = System.Windows.Forms.ImageLayout.None;
-            this.pbFPImage.Image = (Image)Resources2.FingerBitmap();
+            this.pbFPImage.Image = (Image)Resources2.FingerBitmap;
             this.pbFPImage.Location = new System.Drawing.Point(97, 128);
             this.pbFPImage.Margin = new System.Windows.Forms.Padding(4);
             this.pbFPImage.Name = "pbFPImage";

@@ -123,7 +123,7 @@ namespace NorvoRa
             string _resParam = string.Empty;
             StreamWriter _strmWr = null;
             StreamReader _strmRdr = null;
-            OutputParam _outParam = null;
+            OutputParam _outParam = new OutputParam();
             InputParam _inpParam = null;
             RDService objrdservice = new RDService();
             Constant.Capture_Component captureComponent = Constant.Capture_Component.CAPTURE_COMPONENT_SERVICE_DEVICE;
@@ -305,7 +305,7 @@ namespace NorvoRa
 
         private OutputParam GetDataFromCaptureOrDevice(InputParam inpPara, Constant.Capture_Component captureComponent, Constant.Request_Type requestType)
         {
-            OutputParam _outParam = null;
+            OutputParam _outParam = new OutputParam();
 
             try
             {
@@ -366,7 +366,7 @@ namespace NorvoRa
         private OutputParam GetDataFromCapture(InputParam inpPara, Constant.Request_Type requestType)
         {
             FPGUI fpGUI = new FPGUI();
-            OutputParam _outParam = null;
+            OutputParam _outParam = new OutputParam();
             try
             {
                 if (requestType == Constant.Request_Type.CAPTURE)
@@ -496,6 +496,7 @@ namespace NorvoRa
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.Name = Strings.aq();
+            this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = Strings.aR();
             this.Load += new System.EventHandler(this.PreRDService_Load);

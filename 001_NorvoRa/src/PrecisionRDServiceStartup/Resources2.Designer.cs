@@ -1,3 +1,5 @@
+using PrecisionRDServiceHelper;
+
 namespace PrecisionRDServiceStartup {
     /// <summary>
     ///   A strongly-typed resource class, for looking up localized strings, etc.
