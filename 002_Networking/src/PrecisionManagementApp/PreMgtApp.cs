@@ -266,8 +266,9 @@ namespace PrecisionManagementApp
 
                         Logger.WriteLog(1, Logger.LOG_MGT_APP_HEADER, StringPool.GetString41());
 
-                        //Show the received status in the tray notification.
-                        miniNotificationIcon(recv_string_data);
+                        //Show the received status in the tray notification, on the thread that owns the
+                        //icon: Mono paints a balloon only on the thread that created it.
+                        this.Invoke(new Action(() => miniNotificationIcon(recv_string_data)));
 
                         //Output
                         paramoutput = new OutputParam();
@@ -480,6 +481,7 @@ namespace PrecisionManagementApp
             this.Icon = ((Icon)(resources.GetObject(StringPool.GetString21())));
             this.Margin = new Padding(4);
             this.Name = StringPool.GetString54();
+            this.ShowInTaskbar = false;
             this.Text = StringPool.GetString27();
             this.Load += new EventHandler(this.PreMgtApp_Load);
             this.ResumeLayout(false);

@@ -99,6 +99,9 @@ namespace PrecisionManagementApp
                 StreamReader objDataStream = new StreamReader(objResponse.GetResponseStream(), Encoding.Default);
 
                 HttpPost_Return = objDataStream.ReadToEnd();
+                // Closing the response frees its connection: Mono keeps an unclosed one, and after two
+                // the next request to the service waits for a free connection until it times out.
+                objResponse.Close();
             }
             catch
             {
