@@ -122,7 +122,14 @@ namespace NorvoRa
                 if (int.Parse(objInData.fCount) == Constant.ONE
                     || int.Parse(objInData.fCount) == Constant.ZERO)
                 {
-                    objODataPlatform = objFPRdService.NCaptureFingerPrint(fpCount, objInData);
+                    // The requested finger is captured, as with the window; without finger IDs,
+                    // the first position.
+                    int iFingerIndex = fpCount;
+                    if (objInData.FingerID != null && objInData.FingerID.Count > 0)
+                    {
+                        iFingerIndex = objInData.FingerID[fpCount - 1];
+                    }
+                    objODataPlatform = objFPRdService.NCaptureFingerPrint(iFingerIndex, objInData);
 
                     // Packaged data is formed only after a successful capture, and the result of
                     // that step replaces the capture result.

@@ -82,11 +82,11 @@ namespace NorvoRa.Tests
         [Fact]
         public void Capture_WithoutTheWindow_FormsTheDataFromTheScanner()
         {
-            service.Connect(1);
-            XElement reply = Send(Capture("cap-1", "1", "X"));
+            service.Connect(1, 3);
+            XElement reply = Send(Capture("cap-1", "3", "X"));
 
             Assert.Equal(Constant.CAPTURE_SUCCESS, (string)reply.Attribute("ErrorCode"));
-            Assert.Equal(Data(1), (string)reply.Attribute("Data"));
+            Assert.Equal(Data(3), (string)reply.Attribute("Data"));
             Assert.Equal(Token("cap-1"), (string)reply.Attribute("tkn"));
             Assert.Empty(Application.OpenForms.OfType<FPGUI>());
         }
@@ -94,8 +94,8 @@ namespace NorvoRa.Tests
         [Fact]
         public void Capture_WithoutTheWindow_OfAFingerTheScannerCannotRead_Fails()
         {
-            service.Connect();
-            XElement reply = Send(Capture("cap-2", "1", "X"));
+            service.Connect(1);
+            XElement reply = Send(Capture("cap-2", "4", "X"));
 
             Assert.Equal("730", (string)reply.Attribute("ErrorCode"));
             Assert.Equal(Constant.ERROR_OCCURRED_WHILE_CAPTURE_FP, (string)reply.Attribute("ErrorMsg"));
