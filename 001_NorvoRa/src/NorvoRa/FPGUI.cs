@@ -327,9 +327,15 @@ namespace NorvoRa
             }
             catch (Exception ex)
             {
-                // An exception counts as completion, so the polling thread advances and does not
-                // wait forever.
-                bCaptureCompleated = true;
+                // An exception fails this finger, so the polling thread stops waiting without
+                // counting it, and ends the capture with a device error: what was captured before
+                // is discarded, not packaged.
+                bCaptureFailed = true;
+                objFPRdService.NClearUIDAIData();
+                objOutDataglobal = new OutputParam();
+                objOutDataglobal.txno = objin1.txno;
+                objOutDataglobal.ErrorCode = DEVICE_ERROR_CODE.ToString();
+                objOutDataglobal.ErrorMsg = Constant.ERROR_OCCURRED_WHILE_CAPTURE_FP;
                 CloseWaitControl();
                 Logger.WriteLog(LOG_TYPE_ERROR, Constant.COMMUNICATION_APPLICATION_HEADER, Constant.CAPTURE_FP_FUNCTION + ex.ToString());
             }

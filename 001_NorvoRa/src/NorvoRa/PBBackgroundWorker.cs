@@ -5,6 +5,7 @@ namespace NorvoRa
    public class PBBackgroundWorker
     {
        private BackgroundWorker backgroundWorker = null;
+       private DoWorkEventHandler doWork = null;
        public bool IS_RUNNING { get { return backgroundWorker.IsBusy; } }
        public PBBackgroundWorker()
        {
@@ -13,13 +14,14 @@ namespace NorvoRa
        }
 
        /// <summary>
-       /// Each call adds one more DoWork handler to the same worker, so later runs also invoke the
-       /// earlier functions; RunWorkerAsync throws InvalidOperationException while IS_RUNNING is
-       /// true.
+       /// Each call replaces the previous call's DoWork handler, so a run invokes only the function
+       /// given for it; RunWorkerAsync throws InvalidOperationException while IS_RUNNING is true.
        /// </summary>
        public void startProcess(WorkerFunction function)
        {
-           backgroundWorker.DoWork += (a, d) => function();
+           backgroundWorker.DoWork -= doWork;
+           doWork = (a, d) => function();
+           backgroundWorker.DoWork += doWork;
            backgroundWorker.RunWorkerAsync();
        }
 
@@ -31,12 +33,16 @@ namespace NorvoRa
            backgroundWorker.ProgressChanged += (a, d) => function();
        }
 
+       /// <summary>
+       /// The function receives the exception that the run's function threw, or null when it
+       /// succeeded.
+       /// </summary>
        public void completeProcess(WorkerCompleteFunction function)
        {
-           backgroundWorker.RunWorkerCompleted += (a, d) => function();
+           backgroundWorker.RunWorkerCompleted += (a, d) => function(d.Error);
        }
        public delegate void WorkerFunction();
        public delegate void WorkerProgressFunction();
-       public delegate void WorkerCompleteFunction();
+       public delegate void WorkerCompleteFunction(System.Exception error);
     }
 }

@@ -135,7 +135,7 @@ namespace NorvoRa
                 if (_sock.Connected)
                 {
                     Logger.WriteLog(1u, Constant.COMMUNICATION_APPLICATION_HEADER, Strings.aB());
-                    NetworkStream _ns = new NetworkStream(_sock);
+                    NetworkStream _ns = new NetworkStream(_sock, true);
                     _strmWr = new StreamWriter(_ns);
                     _strmRdr = new StreamReader(_ns);
                     Logger.WriteLog(1u, Constant.COMMUNICATION_APPLICATION_HEADER, Strings.ab());
@@ -145,32 +145,30 @@ namespace NorvoRa
                     {
                         charData = new char[_sock.ReceiveBufferSize];
                     }
-                    _strmRdr.Read(charData, 0, charData.Length);
-                    _strRcv = new string(charData).TrimEnd();
-                    // Null padding from the unfilled part of the buffer becomes spaces and is
-                    // trimmed, so the parser sees only the received text.
-                    _reqParam = _strRcv.Replace('\0', ' ').TrimEnd();
+                    int length = _strmRdr.Read(charData, 0, charData.Length);
+                    _strRcv = new string(charData, 0, length);
+                    // Null characters become spaces, and trailing whitespace is trimmed once the
+                    // whole request is read, so the parser sees only the received text.
+                    _reqParam = _strRcv.Replace('\0', ' ');
 
-                    int length = _reqParam.Length;
-                    // Zeroes the buffer so leftover characters from the first read cannot reappear
-                    // in the next chunk when a later read returns fewer characters.
                     Array.Clear(charData, 0, charData.Length);
-                    // Keeps reading while the previous chunk trimmed to exactly 8192 characters,
-                    // taken as a full buffer with more to follow. A request whose length is a
-                    // multiple of 8192 waits for one more read, and one ending in whitespace can
-                    // stop early because trailing spaces and nulls are trimmed first.
-                    while (length == 8192)
+                    // Keeps reading while the previous read filled the buffer, taken as more to
+                    // follow, or while an XML request has not yet reached its closing '>': a long
+                    // request can arrive in several reads, each shorter than the buffer. A read of
+                    // nothing means the client stopped sending. A request whose length is a
+                    // multiple of the buffer's waits for one more read.
+                    while (length == charData.Length || (length > 0 && _reqParam.TrimStart().StartsWith("<") && !_reqParam.TrimEnd().EndsWith(">")))
                     {
                         if (charData == null)
                         {
                             charData = new char[_sock.ReceiveBufferSize];
                         }
-                        _strmRdr.Read(charData, 0, charData.Length);
-                        _strRcv = new string(charData).TrimEnd();
-                        _strRcv = _strRcv.Replace('\0', ' ').TrimEnd();
-                        length = _strRcv.Length;
+                        length = _strmRdr.Read(charData, 0, charData.Length);
+                        _strRcv = new string(charData, 0, length);
+                        _strRcv = _strRcv.Replace('\0', ' ');
                         _reqParam += _strRcv;
                     }
+                    _reqParam = _reqParam.TrimEnd();
                     System.GC.Collect();
                     if (charData != null)
                     {
@@ -259,7 +257,15 @@ namespace NorvoRa
                 // The socket is shut down here only when an exception escapes; on the normal path
                 // it is closed by closing the writer in finally, which also closes the network
                 // stream.
-                _sock.Shutdown(SocketShutdown.Both);
+                // A connection that the client reset is no longer connected, and Shutdown throws
+                // on it; the socket is closed either way.
+                try
+                {
+                    _sock.Shutdown(SocketShutdown.Both);
+                }
+                catch (SocketException)
+                {
+                }
                 _sock.Close();
             }
             finally

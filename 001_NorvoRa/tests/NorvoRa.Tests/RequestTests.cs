@@ -1,5 +1,9 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Xml.Linq;
@@ -80,6 +84,50 @@ namespace NorvoRa.Tests
         }
 
         [Fact]
+        public void Request_ThatNoPathServes_OrWhoseScannerCannotBeRead_GetsA999Reply()
+        {
+            XElement component = Send("<Req RequestType=\"DEVICE_INFO\" CaptureComponent=\"SERVICE_DEVICE\" txno=\"t\" tkn=\"" + Token("t") + "\"/>");
+            XElement type = Send("<Req RequestType=\"RD_SERVICE\" CaptureComponent=\"LOCAL_CAPTURE\" txno=\"t\" tkn=\"" + Token("t") + "\"/>");
+            // A connected scanner without its identity file: reading the identity throws.
+            Directory.CreateDirectory(service.ScannerDir);
+            XElement unreadable = Send("<Req RequestType=\"DEVICE_INFO\" CaptureComponent=\"LOCAL_CAPTURE\" txno=\"t\" tkn=\"" + Token("t") + "\"/>");
+
+            Assert.Equal(new[] { "999", "999", "999" }, new[] { component, type, unreadable }.Select(r => (string)r.Attribute("ErrorCode")));
+        }
+
+        [Fact]
+        public void Request_LongerThanOneRead_IsReadWhole()
+        {
+            service.Connect();
+            string txno = new string('t', 300000);
+            XElement reply = Send("<Req RequestType=\"DEVICE_INFO\" CaptureComponent=\"LOCAL_CAPTURE\" txno=\"" + txno + "\" tkn=\"" + Token(txno) + "\"/>");
+
+            Assert.Equal(Constant.CAPTURE_SUCCESS, (string)reply.Attribute("ErrorCode"));
+            Assert.Equal(txno, (string)reply.Attribute("txno"));
+        }
+
+        [Fact]
+        public void Request_AfterAClientResetItsConnection_IsAnswered_AndItsConnectionClosed()
+        {
+            using (TcpClient reset = new TcpClient("127.0.0.1", Port))
+            {
+                reset.LingerState = new LingerOption(true, 0);
+            }
+            Thread.Sleep(500);
+
+            using (TcpClient client = new TcpClient("127.0.0.1", Port))
+            {
+                client.ReceiveTimeout = 10000;
+                byte[] bytes = Encoding.ASCII.GetBytes("<Req RequestType=\"DEVICE_READY\" CaptureComponent=\"LOCAL_CAPTURE\"/>");
+                client.GetStream().Write(bytes, 0, bytes.Length);
+                StreamReader reader = new StreamReader(client.GetStream());
+
+                Assert.Equal("DEVICE_READY", XElement.Parse(reader.ReadLine()).Name.LocalName);
+                Assert.Null(reader.ReadLine());
+            }
+        }
+
+        [Fact]
         public void Capture_WithoutTheWindow_FormsTheDataFromTheScanner()
         {
             service.Connect(1, 3);
@@ -147,6 +195,26 @@ namespace NorvoRa.Tests
             Assert.Equal("730", (string)reply.Result.Attribute("ErrorCode"));
             Assert.Equal(Constant.CAPTURE_ABORTED_BY_USER, (string)reply.Result.Attribute("ErrorMsg"));
             Assert.Equal("cap-5", (string)reply.Result.Attribute("txno"));
+        }
+
+        [Fact]
+        public void Capture_WithTheWindow_OfMoreFingersThanItNames_FailsWithADeviceError()
+        {
+            service.Connect(2);
+            Task<XElement> reply = Task.Run(() => Send(Capture("cap-6", "2", "N").Replace("fCount=\"1\"", "fCount=\"2\"")));
+            FPGUI window = Window();
+            Label message = Field<Label>(window, "lblmsg");
+            Until(() => message.Text.StartsWith(Constant.CAPTURE));
+
+            Click(window, "btnSecondary");
+            Until(() => message.Text.Contains(Constant.CAPTURED_SUCCESSFULLY_AWAIT_EQUAL_MSG));
+            Click(window, "btnSecondary");
+
+            Assert.True(reply.Wait(30000));
+            Assert.Equal("730", (string)reply.Result.Attribute("ErrorCode"));
+            Assert.Equal("", (string)reply.Result.Attribute("Data"));
+            Assert.Equal(Token("cap-6"), (string)reply.Result.Attribute("tkn"));
+            Assert.Equal(Constant.CAPTURE_SUCCESS, (string)Send("<Req RequestType=\"DEVICE_READY\" CaptureComponent=\"LOCAL_CAPTURE\"/>").Attribute("ErrorCode"));
         }
     }
 }
