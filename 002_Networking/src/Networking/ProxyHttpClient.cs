@@ -175,6 +175,7 @@ namespace Networking
                     StreamReader objDataStream = new StreamReader(objResponse.GetResponseStream(), Encoding.Default);
 
                     sReturn = objDataStream.ReadToEnd().TrimEnd();
+                    objResponse.Close();
                 }
                 else
                 {

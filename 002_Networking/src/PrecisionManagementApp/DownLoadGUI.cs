@@ -74,6 +74,11 @@ namespace PrecisionManagementApp
                         loadThread.Start();
                     }
                 }
+                else
+                {
+                    //Nothing picked: the user can pick again.
+                    btn_download.Enabled = true;
+                }
             }
             catch (Exception ex)
             {
@@ -168,7 +173,9 @@ namespace PrecisionManagementApp
             catch (Exception ex)
             {
                 Logger.WriteLog(3, Logger.LOG_MGT_APP_HEADER, StringPool.GetString10() + ex.ToString());
-                this.Close();
+
+                //Close the form on its UI thread.
+                this.Invoke(new MethodInvoker(Close));
             }
         }
 

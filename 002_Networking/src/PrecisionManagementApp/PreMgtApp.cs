@@ -22,10 +22,6 @@ namespace PrecisionManagementApp
     /// </summary>
     public class PreMgtApp : Form
     {
-        //Decalre class objects.
-        private InputParm parminput = null;
-        private OutputParam paramoutput = null;
-
         //Decalre varible.
         private static int portvalue;
         public static int logstatus;
@@ -134,6 +130,9 @@ namespace PrecisionManagementApp
 
         private void SocketWaitThread(Socket socket)
         {
+            //Each connection has its own request and reply: connections run on threads of their own.
+            InputParm parminput = null;
+            OutputParam paramoutput = null;
 
             string recv_string = string.Empty;
             string recv_string_data = string.Empty;
@@ -161,26 +160,26 @@ namespace PrecisionManagementApp
                         chararray = new char[socket.ReceiveBufferSize];
                     }
 
-                    sr.Read(chararray, 0, chararray.Length);
-                    recv_string = new string(chararray).TrimEnd();
-                    recv_string_data = recv_string.Replace('\0', ' ').TrimEnd();
-                    int index = recv_string_data.Length;
+                    int index = sr.Read(chararray, 0, chararray.Length);
+                    recv_string = new string(chararray, 0, index);
+                    recv_string_data = recv_string.Replace('\0', ' ');
                     Array.Clear(chararray, 0, chararray.Length);
 
-                    //If the recvdata buffer length is exceeding 8192 bytes, continue to receive the remaining data.
-                    while (index == 8192)
+                    //While a read fills the buffer, or an XML request has not reached its closing '>' (a long
+                    //request arrives in several reads), continue to receive the remaining data.
+                    while (index == chararray.Length || (index > 0 && recv_string_data.TrimStart().StartsWith("<") && !recv_string_data.TrimEnd().EndsWith(">")))
                     {
                         if (chararray == null)
                         {
                             chararray = new char[socket.ReceiveBufferSize];
                         }
-                        sr.Read(chararray, 0, chararray.Length);
-                        recv_string = new string(chararray).TrimEnd();
-                        recv_string = recv_string.Replace('\0', ' ').TrimEnd();
-                        index = recv_string.Length;
+                        index = sr.Read(chararray, 0, chararray.Length);
+                        recv_string = new string(chararray, 0, index);
+                        recv_string = recv_string.Replace('\0', ' ');
                         recv_string_data += recv_string;
                         Array.Clear(chararray, 0, chararray.Length);
                     }
+                    recv_string_data = recv_string_data.TrimEnd();
 
                     if (chararray != null)
                     {
@@ -200,7 +199,7 @@ namespace PrecisionManagementApp
                     else
                     {
                         Logger.WriteLog(1, Logger.LOG_MGT_APP_HEADER, StringPool.GetString32());
-                        device = recv_string_data.Substring(0, 9);
+                        device = recv_string_data.Substring(0, Math.Min(9, recv_string_data.Length));
                     }
 
                     if (parminput.RequestType.Equals(Constants.DOWNLOAD_FILE_REQUEST, StringComparison.InvariantCultureIgnoreCase))
@@ -310,7 +309,7 @@ namespace PrecisionManagementApp
                 device = string.Empty;
                 recv_string_data = string.Empty;
                 recv_string = string.Empty;
-
+                socket.Close();
 
             }
         }

@@ -71,9 +71,9 @@ namespace PrecisionManagementApp
             string HttpPost_Return = String.Empty;
             try
             {
-                // ASCII turns any non-ASCII character into '?', so the server never gets accented
-                // or other wide characters as typed.
-                byte[] ByteArray = new ASCIIEncoding().GetBytes(Parameters);
+                // UTF-8, the default encoding of XML, keeps accented and other wide characters as
+                // typed.
+                byte[] ByteArray = new UTF8Encoding().GetBytes(Parameters);
                 HttpWebRequest objRequest = (HttpWebRequest)WebRequest.Create(URI);
 
                 // Five minutes, 5 * 60 * 1000 = 300000 ms, for both the connect and the stream
@@ -225,9 +225,9 @@ namespace PrecisionManagementApp
         {
             string m_EncryptedPassword = String.Empty;
 
-            // Throws if nothing is selected. ProxySetup_Load always tries to select an entry
-            // before the user can click.
-            String m_Proxy = comboBox_Option.Items[comboBox_Option.SelectedIndex].ToString();
+            // The option as shown: the box is editable, and text typed into it leaves no entry
+            // selected.
+            String m_Proxy = comboBox_Option.Text;
 
             if (m_Proxy.Equals(Constants.g_clsEnable))
             {
@@ -281,8 +281,8 @@ namespace PrecisionManagementApp
                         return;
                     }
 
-                    // Five characters covers the largest port, 65535. The TryParse below accepts
-                    // any int, so the range itself is not checked.
+                    // Five characters covers the largest port, 65535; the check below refuses
+                    // numbers outside the port range.
                     if (m_ProxyValue.Length > 5)
                     {
                         MessageBox.Show(StringPool.GetString79());
@@ -291,7 +291,7 @@ namespace PrecisionManagementApp
                     }
 
                     int nProxyPort;
-                    if (!int.TryParse(m_ProxyValue, out nProxyPort))
+                    if (!int.TryParse(m_ProxyValue, out nProxyPort) || nProxyPort < 1 || nProxyPort > 65535)
                     {
                         MessageBox.Show(Constants.g_clsInvalidProxyPort);
 
@@ -339,8 +339,8 @@ namespace PrecisionManagementApp
                         return;
                     }
 
-                    // Only a return code of 0 yields ciphertext. Any other code leaves the
-                    // encrypted password empty, and the save still goes ahead with it.
+                    // Only a return code of 0 yields ciphertext. Any other code fails like an
+                    // exception from the native call, so an empty password is never sent.
                     try
                     {
                         lock (Constants.g_oSync)
@@ -348,6 +348,10 @@ namespace PrecisionManagementApp
                             if (FormEncryptedDatabase(m_Password) == 0)
                             {
                                 m_EncryptedPassword = Marshal.PtrToStringAnsi(GetEncryptedDatabase());
+                            }
+                            else
+                            {
+                                throw new ExternalException(Constants.g_clsProxyConfigFailed);
                             }
                         }
                     }
@@ -357,7 +361,7 @@ namespace PrecisionManagementApp
                         m_EncryptedPassword = String.Empty;
 
                         MessageBox.Show(Constants.g_clsProxyConfigFailed);
-                        // An exception from the native call closes the dialog without sending
+                        // A failure of the native call closes the dialog without sending
                         // anything.
                         Close();
                         return;
@@ -495,7 +499,8 @@ namespace PrecisionManagementApp
 
         /// <summary>
         /// Loads the current settings into the controls. It returns false when the reply is missing
-        /// or unusable, or when it has no enable value, so the caller can select a default.
+        /// or unusable, or when it has no enable value that names an option, so the caller can
+        /// select a default.
         /// </summary>
         private bool ProxyInfoView_Request()
         {
@@ -526,10 +531,10 @@ namespace PrecisionManagementApp
                     {
                         ProxyInfoView = true;
 
-                        if (!string.IsNullOrEmpty(clsLoginData.ProxyEnable))
+                        // An enable value that names no option counts as none, so the caller
+                        // selects the default option.
+                        if (!string.IsNullOrEmpty(clsLoginData.ProxyEnable) && comboBox_Option.FindStringExact(clsLoginData.ProxyEnable) >= 0)
                         {
-                            // FindStringExact returns -1 for an unknown value, and setting that
-                            // index clears the selection.
                             comboBox_Option.SelectedIndex = comboBox_Option.FindStringExact(clsLoginData.ProxyEnable);
                         }
                         else

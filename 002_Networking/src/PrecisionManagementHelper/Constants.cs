@@ -69,7 +69,7 @@ namespace PrecisionManagementHelper
         public const string g_clsEnterProxyIP = "Enter the proxy IP address.";
         public const string g_clsinvalidIpAddress = "The IP address must be 8 to 32 characters long.";
         public const string g_clsInvalidProxyValue = "The proxy port is too long.";
-        public const string g_clsInvalidProxyPort = "The proxy port must be a number.";
+        public const string g_clsInvalidProxyPort = "The proxy port must be a number from 1 to 65535.";
         public const string g_clsEnterPassword = "Enter the password.";
         public const string g_clsEnterUserName = "Enter the user name.";
         public const string g_clsEnterValidUsername = "The user name must be at most 64 characters long.";

@@ -84,6 +84,32 @@ namespace Networking.Tests
             Assert.Equal(new[] { "0", "0", "0", "0" }, new[] { "Username", "Password", "IpAddress", "Port" }.Select(n => (string)kept.Element(n)));
         }
 
+        [Fact]
+        public void ProxyDialog_WithAnOptionTypedIntoItsBox_Saves_AndLoadsTheDefaultOptionBack()
+        {
+            ProxySetup dialog = Open();
+            dialog.Invoke(new Action(() => Field<ComboBox>(dialog, "comboBox_Option").Text = "Maybe"));
+            dialog.BeginInvoke(new Action(Field<Button>(dialog, "button_Ok").PerformClick));
+            Assert.Equal(Constants.g_clsProxyConfiguredSuccessfully, MessageBoxText());
+            Assert.Equal("Maybe", (string)Kept().Element("ProxyRequest").Element("ProxyEnable"));
+
+            dialog = Open();
+            string shown = Text(dialog, "comboBox_Option");
+            dialog.Invoke(new Action(dialog.Close));
+            Assert.Equal(Constants.g_clsOption, shown);
+        }
+
+        [Fact]
+        public void ProxyDialog_WhenThePasswordCannotBeEncrypted_SavesNothing()
+        {
+            XElement before = Kept();
+            ProxySetup dialog = Open();
+
+            Assert.Equal(Constants.g_clsProxyConfigFailed, Save(dialog, "Enable", "carol", new string('p', 2100), "proxy.local", "3128"));
+            Until(() => !dialog.Visible);
+            Assert.Equal(before.ToString(), Kept().ToString());
+        }
+
         [Theory]
         [InlineData("", "8080", Constants.g_clsEnterProxyIP)]
         [InlineData("10.0.1", "8080", Constants.g_clsinvalidIpAddress)]

@@ -1,8 +1,11 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using PrecisionManagementApp;
@@ -43,17 +46,56 @@ namespace Networking.Tests
             Assert.Equal("PB510    battery low", icon.BalloonTipText);
         }
 
+        /// <summary>
+        /// The HTTPS stand-in's answer that a reply carries in hex, and the answer due for body.
+        /// </summary>
+        private static string[] Answer(XElement reply, string body)
+        {
+            string hash = string.Concat(SHA256.Create().ComputeHash(Encoding.ASCII.GetBytes(body)).Select(b => b.ToString("x2")));
+            string answer = Encoding.ASCII.GetString(Enumerable.Range(0, ((string)reply.Attribute("Responsexml")).Length / 2)
+                .Select(i => Convert.ToByte(((string)reply.Attribute("Responsexml")).Substring(i * 2, 2), 16)).ToArray());
+            return new[] { "<Reply Bytes=\"" + body.Length + "\" Sha256=\"" + hash + "\"/>", answer };
+        }
+
         [Fact]
         public void SendHttpRequest_PostsTheDecodedRequest_AndEncodesTheServersAnswer()
         {
             const string body = "<Enrol Id=\"17\">fingerprint</Enrol>";
             XElement reply = XElement.Parse(Send(HttpRequest(body, "https://localhost:" + HttpsPort + "/enrol")));
 
-            string hash = string.Concat(SHA256.Create().ComputeHash(Encoding.ASCII.GetBytes(body)).Select(b => b.ToString("x2")));
-            string answer = Encoding.ASCII.GetString(Enumerable.Range(0, ((string)reply.Attribute("Responsexml")).Length / 2)
-                .Select(i => Convert.ToByte(((string)reply.Attribute("Responsexml")).Substring(i * 2, 2), 16)).ToArray());
+            string[] answer = Answer(reply, body);
             Assert.Equal("SEND_HTTP_REQUEST", (string)reply.Attribute("ReqType"));
-            Assert.Equal("<Reply Bytes=\"" + body.Length + "\" Sha256=\"" + hash + "\"/>", answer);
+            Assert.Equal(answer[0], answer[1]);
+        }
+
+        [Fact]
+        public void SendHttpRequest_LongerThanOneRead_IsSentWhole()
+        {
+            string body = "<Enrol>" + new string('f', 150000) + "</Enrol>";
+            string[] answer = Answer(XElement.Parse(Send(HttpRequest(body, "https://localhost:" + HttpsPort + "/enrol"))), body);
+
+            Assert.Equal(answer[0], answer[1]);
+        }
+
+        [Fact]
+        public void Requests_FromTwoClientsAtOnce_EachGetTheirOwnReply()
+        {
+            // A server that takes the first request's connection and answers nothing until the
+            // second request has its reply.
+            TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
+            silent.Start();
+            Task<TcpClient> held = silent.AcceptTcpClientAsync();
+            Task<string> first = Task.Run(() => Send(HttpRequest("<Enrol/>", "https://localhost:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/enrol")));
+            Assert.True(held.Wait(30000));
+
+            XElement second = XElement.Parse(Send("HELLO THERE, SERVICE"));
+            held.Result.Close();
+            silent.Stop();
+
+            Assert.Equal(StringPool.GetString34(), (string)second.Attribute("ErrorCode"));
+            Assert.True(first.Wait(30000));
+            Assert.Equal("SEND_HTTP_REQUEST", (string)XElement.Parse(first.Result).Attribute("ReqType"));
+            Assert.Equal(StringPool.GetString39(), (string)XElement.Parse(first.Result).Attribute("Responsexml"));
         }
 
         [Fact]
@@ -101,6 +143,29 @@ namespace Networking.Tests
             File.Delete(file);
             Directory.Delete(picked);
             Assert.Equal("the manual", downloaded);
+        }
+
+        [Fact]
+        public void DownloadFileRequest_WhenThePickIsCancelled_CanPickAgain_AndAFailedDownloadClosesTheWindow()
+        {
+            Send("<GetString30 RequestType=\"DOWNLOAD_FILE_REQUEST\" Downloadlink=\"http://localhost:" + FilePort + "/missing.txt\"/>");
+            DownLoadGUI window = Window<DownLoadGUI>(w => true);
+            Button download = Field<Button>(window, "btn_download");
+            window.BeginInvoke(new Action(download.PerformClick));
+            Form folders = Window<Form>(f => f.Controls.OfType<TreeView>().Any());
+            folders.Invoke(new Action(folders.Controls.OfType<Button>().First(b => b.Text == "Cancel").PerformClick));
+            Until(() => download.Enabled);
+
+            window.BeginInvoke(new Action(download.PerformClick));
+            folders = Window<Form>(f => f.Controls.OfType<TreeView>().Any());
+            folders.Invoke(new Action(() =>
+            {
+                TreeView tree = folders.Controls.OfType<TreeView>().First();
+                tree.GetType().GetProperty("SelectedPath").SetValue(tree, Environment.GetFolderPath(Environment.SpecialFolder.Personal));
+                folders.Controls.OfType<Button>().First(b => b.Text == "OK").PerformClick();
+            }));
+
+            Until(() => !Application.OpenForms.OfType<DownLoadGUI>().Any());
         }
     }
 }
