@@ -225,9 +225,9 @@ namespace PrecisionManagementApp
         {
             string m_EncryptedPassword = String.Empty;
 
-            // The option as shown: the box is editable, and text typed into it leaves no entry
-            // selected.
-            String m_Proxy = comboBox_Option.Text;
+            // The selected option, or the box's text: the box is editable, and text typed into it
+            // leaves no entry selected.
+            String m_Proxy = comboBox_Option.SelectedIndex < 0 ? comboBox_Option.Text : comboBox_Option.Items[comboBox_Option.SelectedIndex].ToString();
 
             if (m_Proxy.Equals(Constants.g_clsEnable))
             {

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Net;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using PrecisionManagementApp;
@@ -85,18 +86,18 @@ namespace Networking.Tests
         }
 
         [Fact]
-        public void ProxyDialog_WithAnOptionTypedIntoItsBox_Saves_AndLoadsTheDefaultOptionBack()
+        public void ProxyDialog_WithAStoredOptionThatItDoesNotOffer_SelectsTheDefault_AndSavesIt()
         {
+            using (WebClient client = new WebClient())
+            {
+                client.UploadString("http://localhost:" + ServicePort + "/ProxySetup", "<ProxyDocument><ProxyRequest ProxyEnable=\"Maybe\" Username=\"0\" Password=\"0\" IpAddress=\"0\" Port=\"0\"/></ProxyDocument>");
+            }
             ProxySetup dialog = Open();
-            dialog.Invoke(new Action(() => Field<ComboBox>(dialog, "comboBox_Option").Text = "Maybe"));
+
+            Assert.Equal(Constants.g_clsOption, Text(dialog, "comboBox_Option"));
             dialog.BeginInvoke(new Action(Field<Button>(dialog, "button_Ok").PerformClick));
             Assert.Equal(Constants.g_clsProxyConfiguredSuccessfully, MessageBoxText());
-            Assert.Equal("Maybe", (string)Kept().Element("ProxyRequest").Element("ProxyEnable"));
-
-            dialog = Open();
-            string shown = Text(dialog, "comboBox_Option");
-            dialog.Invoke(new Action(dialog.Close));
-            Assert.Equal(Constants.g_clsOption, shown);
+            Assert.Equal(Constants.g_clsOption, (string)Kept().Element("ProxyRequest").Element("ProxyEnable"));
         }
 
         [Fact]
