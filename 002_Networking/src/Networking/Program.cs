@@ -32,21 +32,21 @@ namespace Networking
         /// <returns>true - if process exists, false - none.</returns>
         static bool IsAlreadyRunning()
         {
-            bool first_instance = false;
+            bool isRunning = false;
             try
             {
                 if (Process.GetProcessesByName(Path.GetFileNameWithoutExtension(Assembly.GetEntryAssembly().Location)).Length > 1)
                 {
-                    first_instance = true;
+                    isRunning = true;
                     Logger.WriteLog(1, Logger.LOG_MGT_APP_HEADER, StringPool.GetString56());
                 }
 
-                return first_instance;
+                return isRunning;
             }
             catch (Exception ex)
             {
                 Logger.WriteLog(3, Logger.LOG_MGT_APP_HEADER, ex.ToString());
-                return first_instance;
+                return isRunning;
             }
         }
     }

@@ -58,8 +58,7 @@ namespace Networking
                     string codeBase = AppDomain.CurrentDomain.BaseDirectory + Constants.g_clsServerCertificatePath;
 
                     ASCIIEncoding encoding = new ASCIIEncoding();
-                    string postData = sParameter.ToString();
-                    byte[] data = encoding.GetBytes(postData);
+                    byte[] data = encoding.GetBytes(sParameter);
 
                     X509Certificate certificate = X509Certificate.CreateFromCertFile(codeBase);
 

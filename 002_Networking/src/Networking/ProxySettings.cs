@@ -12,11 +12,11 @@ namespace Networking
 
         public string ProxyEnable { get; set; }
 
-        public string IpAddress { get; set; }
+        public string ProxyUsername { get; set; }
 
         public string Password { get; set; }
 
-        public string SecretKey { get; set; }
+        public string ProxyIpAddress { get; set; }
 
         public string Port { get; set; }
 

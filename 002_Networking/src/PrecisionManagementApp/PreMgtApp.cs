@@ -41,7 +41,7 @@ namespace PrecisionManagementApp
         /// <summary>
         /// Trim the working set of the current process.
         /// </summary>
-        private void ReadProcessObj()
+        private void FreeMemory()
         {
             EmptyWorkingSet(Process.GetCurrentProcess().Handle);
         }
@@ -137,7 +137,7 @@ namespace PrecisionManagementApp
             string recv_string = string.Empty;
             string recv_string_data = string.Empty;
             string device = string.Empty;
-            string fname = string.Empty;
+            string reply = string.Empty;
             StreamWriter sw = null;
             StreamReader sr = null;
             char[] chararray = null;
@@ -284,11 +284,11 @@ namespace PrecisionManagementApp
 
                     if (paramoutput != null)
                     {
-                        fname = paramoutput.toString();
+                        reply = paramoutput.toString();
                     }
 
                     //Write the output to the socket client.
-                    sw.WriteLine(fname);
+                    sw.WriteLine(reply);
                     sw.Flush();
 
                     if (sw != null)
@@ -305,7 +305,7 @@ namespace PrecisionManagementApp
             {
                 parminput = null;
                 paramoutput = null;
-                ReadProcessObj();
+                FreeMemory();
                 device = string.Empty;
                 recv_string_data = string.Empty;
                 recv_string = string.Empty;

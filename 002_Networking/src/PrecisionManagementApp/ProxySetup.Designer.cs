@@ -37,7 +37,7 @@ namespace PrecisionManagementApp
             this.textBox_Password = new System.Windows.Forms.TextBox();
             this.button_Ok = new System.Windows.Forms.Button();
             this.button_Cancel = new System.Windows.Forms.Button();
-            this.label_MaximumIdleTime = new System.Windows.Forms.Label();
+            this.label_IpAddress = new System.Windows.Forms.Label();
             this.textBox_IpAddress = new System.Windows.Forms.TextBox();
             this.label_PortNumber = new System.Windows.Forms.Label();
             this.textBox_PortNumber = new System.Windows.Forms.TextBox();
@@ -133,16 +133,16 @@ namespace PrecisionManagementApp
             this.button_Cancel.UseVisualStyleBackColor = false;
             this.button_Cancel.Click += new System.EventHandler(this.button_Cancel_Click);
             // 
-            // label_MaximumIdleTime
+            // label_IpAddress
             // 
-            this.label_MaximumIdleTime.AutoSize = true;
-            this.label_MaximumIdleTime.BackColor = System.Drawing.Color.Transparent;
-            this.label_MaximumIdleTime.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.label_MaximumIdleTime.Location = new System.Drawing.Point(25, 185);
-            this.label_MaximumIdleTime.Name = "label_MaximumIdleTime";
-            this.label_MaximumIdleTime.Size = new System.Drawing.Size(84, 16);
-            this.label_MaximumIdleTime.TabIndex = 6;
-            this.label_MaximumIdleTime.Text = "IP Address :";
+            this.label_IpAddress.AutoSize = true;
+            this.label_IpAddress.BackColor = System.Drawing.Color.Transparent;
+            this.label_IpAddress.Font = new System.Drawing.Font("Microsoft Sans Serif", 9.75F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.label_IpAddress.Location = new System.Drawing.Point(25, 185);
+            this.label_IpAddress.Name = "label_IpAddress";
+            this.label_IpAddress.Size = new System.Drawing.Size(84, 16);
+            this.label_IpAddress.TabIndex = 6;
+            this.label_IpAddress.Text = "IP Address :";
             // 
             // textBox_IpAddress
             // 
@@ -182,7 +182,7 @@ namespace PrecisionManagementApp
             this.Controls.Add(this.textBox_PortNumber);
             this.Controls.Add(this.label_PortNumber);
             this.Controls.Add(this.textBox_IpAddress);
-            this.Controls.Add(this.label_MaximumIdleTime);
+            this.Controls.Add(this.label_IpAddress);
             this.Controls.Add(this.button_Cancel);
             this.Controls.Add(this.button_Ok);
             this.Controls.Add(this.textBox_Password);

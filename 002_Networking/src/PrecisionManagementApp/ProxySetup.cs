@@ -32,7 +32,7 @@ namespace PrecisionManagementApp
         private TextBox textBox_Password;
         private Button button_Ok;
         private Button button_Cancel;
-        private Label label_MaximumIdleTime;
+        private Label label_IpAddress;
         private TextBox textBox_IpAddress;
         private Label label_PortNumber;
         private TextBox textBox_PortNumber;
@@ -137,12 +137,12 @@ namespace PrecisionManagementApp
                     {
                         if (xmldoc.SelectSingleNode(xmlPath + Constants.g_clsXmlProxyReqErrorPathString) != null)
                         {
-                            clsPRequest.Status = xmldoc.SelectSingleNode(xmlPath + Constants.g_clsXmlProxyReqErrorPathString).InnerText.ToString().TrimEnd();
+                            clsPRequest.Status = xmldoc.SelectSingleNode(xmlPath + Constants.g_clsXmlProxyReqErrorPathString).InnerText.TrimEnd();
                         }
 
                         if (xmldoc.SelectSingleNode(xmlPath + Constants.g_clsXmlErrorMessagePathString) != null)
                         {
-                            clsPRequest.Message = xmldoc.SelectSingleNode(xmlPath + Constants.g_clsXmlErrorMessagePathString).InnerText.ToString().TrimEnd();
+                            clsPRequest.Message = xmldoc.SelectSingleNode(xmlPath + Constants.g_clsXmlErrorMessagePathString).InnerText.TrimEnd();
                         }
                     }
                     else
@@ -169,20 +169,19 @@ namespace PrecisionManagementApp
         {
             XElement clsProxyXelementDoc = null;
 
-            int nFileUploadLimit = 0;
+            int nServicePort = 0;
 
             bool ProxySetupUpdateRequest_Return = false;
             try
             {
                 try
                 {
-                    // A missing or non-numeric setting falls back to 2672. The number becomes part
-                    // of the request path, not a size limit.
-                    nFileUploadLimit = int.Parse(ConfigurationManager.AppSettings[Constants.g_clsFileUploadLimit]);
+                    // A missing or non-numeric setting falls back to port 2672.
+                    nServicePort = int.Parse(ConfigurationManager.AppSettings[Constants.g_clsFileUploadLimit]);
                 }
                 catch
                 {
-                    nFileUploadLimit = 2672;
+                    nServicePort = 2672;
                 }
 
                 clsProxyXelementDoc = new XElement(Constants.g_clsProxyDocumentElementXmlString);
@@ -191,7 +190,7 @@ namespace PrecisionManagementApp
 
                 // HttpPost may return null. GetProxyServerInfoData then yields a default status,
                 // which compares as not requested.
-                String recieveXmlStr = HttpPost(Constants.g_clsFileServerhttp + Constants.g_clsProductiveWebFolder + nFileUploadLimit + Constants.g_clsFileServerProxyServerSetup, clsProxyXelementDoc.ToString());
+                String recieveXmlStr = HttpPost(Constants.g_clsFileServerhttp + Constants.g_clsProductiveWebFolder + nServicePort + Constants.g_clsFileServerProxyServerSetup, clsProxyXelementDoc.ToString());
 
                 ServerStatus clsPRequest = GetProxyServerInfoData(Constants.g_clsProxyRequestXmlString, recieveXmlStr);
 
@@ -431,8 +430,7 @@ namespace PrecisionManagementApp
         }
 
         /// <summary>
-        /// Maps the reply nodes onto ProxySettings. The target property for each node follows the
-        /// assignments below, not the node names. It returns null when parsing throws.
+        /// Maps the reply nodes onto ProxySettings. It returns null when parsing throws.
         /// </summary>
         private ProxySettings GetXmlResponseForProxyData(String recieveXmlNode, String xmlstr)
         {
@@ -454,32 +452,32 @@ namespace PrecisionManagementApp
                     {
                         if (xmldoc.SelectSingleNode(xmlPath + StringPool.GetString85()) != null)
                         {
-                            clsProxyInfo.Username = xmldoc.SelectSingleNode(xmlPath + StringPool.GetString85()).InnerText.ToString().TrimEnd();
+                            clsProxyInfo.Username = xmldoc.SelectSingleNode(xmlPath + StringPool.GetString85()).InnerText.TrimEnd();
                         }
 
                         if (xmldoc.SelectSingleNode(xmlPath + Constants.g_clsEnableFlag) != null)
                         {
-                            clsProxyInfo.ProxyEnable = xmldoc.SelectSingleNode(xmlPath + Constants.g_clsEnableFlag).InnerText.ToString().TrimEnd();
+                            clsProxyInfo.ProxyEnable = xmldoc.SelectSingleNode(xmlPath + Constants.g_clsEnableFlag).InnerText.TrimEnd();
                         }
 
                         if (xmldoc.SelectSingleNode(xmlPath + Constants.g_clsUsername) != null)
                         {
-                            clsProxyInfo.IpAddress = xmldoc.SelectSingleNode(xmlPath + Constants.g_clsUsername).InnerText.ToString().TrimEnd();
+                            clsProxyInfo.ProxyUsername = xmldoc.SelectSingleNode(xmlPath + Constants.g_clsUsername).InnerText.TrimEnd();
                         }
 
                         if (xmldoc.SelectSingleNode(xmlPath + Constants.g_clsPassword) != null)
                         {
-                            clsProxyInfo.Password = xmldoc.SelectSingleNode(xmlPath + Constants.g_clsPassword).InnerText.ToString().TrimEnd();
+                            clsProxyInfo.Password = xmldoc.SelectSingleNode(xmlPath + Constants.g_clsPassword).InnerText.TrimEnd();
                         }
 
                         if (xmldoc.SelectSingleNode(xmlPath + Constants.g_clsIpAddress) != null)
                         {
-                            clsProxyInfo.SecretKey = xmldoc.SelectSingleNode(xmlPath + Constants.g_clsIpAddress).InnerText.ToString().TrimEnd();
+                            clsProxyInfo.ProxyIpAddress = xmldoc.SelectSingleNode(xmlPath + Constants.g_clsIpAddress).InnerText.TrimEnd();
                         }
 
                         if (xmldoc.SelectSingleNode(xmlPath + Constants.g_clsPortValue) != null)
                         {
-                            clsProxyInfo.Port = xmldoc.SelectSingleNode(xmlPath + Constants.g_clsPortValue).InnerText.ToString().TrimEnd();
+                            clsProxyInfo.Port = xmldoc.SelectSingleNode(xmlPath + Constants.g_clsPortValue).InnerText.TrimEnd();
                         }
                     }
                     else
@@ -504,7 +502,7 @@ namespace PrecisionManagementApp
         /// </summary>
         private bool ProxyInfoView_Request()
         {
-            int nFileUploadLimit = 0;
+            int nServicePort = 0;
 
             bool ProxyInfoView = false;
 
@@ -512,14 +510,14 @@ namespace PrecisionManagementApp
             {
                 try
                 {
-                    nFileUploadLimit = int.Parse(ConfigurationManager.AppSettings[Constants.g_clsFileUploadLimit]);
+                    nServicePort = int.Parse(ConfigurationManager.AppSettings[Constants.g_clsFileUploadLimit]);
                 }
                 catch
                 {
-                    nFileUploadLimit = 2672;
+                    nServicePort = 2672;
                 }
 
-                String recieveXmlStr = HttpPost(Constants.g_clsFileServerhttp + Constants.g_clsProductiveWebFolder + nFileUploadLimit + Constants.g_clsFileServerProxyInfo, Constants.g_clsZero_String);
+                String recieveXmlStr = HttpPost(Constants.g_clsFileServerhttp + Constants.g_clsProductiveWebFolder + nServicePort + Constants.g_clsFileServerProxyInfo, Constants.g_clsZero_String);
 
                 ProxySettings clsLoginData = new ProxySettings();
 
@@ -542,11 +540,9 @@ namespace PrecisionManagementApp
                             ProxyInfoView = false;
                         }
 
-                        if (!string.IsNullOrEmpty(clsLoginData.IpAddress))
+                        if (!string.IsNullOrEmpty(clsLoginData.ProxyUsername))
                         {
-                            // IpAddress carries the value that fills the user name box; SecretKey,
-                            // below, fills the address box.
-                            textBox_UserName.Text = clsLoginData.IpAddress;
+                            textBox_UserName.Text = clsLoginData.ProxyUsername;
                         }
 
                         if (!string.IsNullOrEmpty(clsLoginData.Password))
@@ -574,9 +570,9 @@ namespace PrecisionManagementApp
                             textBox_Password.Text = DecryptedPassword.Trim();
                         }
 
-                        if (!string.IsNullOrEmpty(clsLoginData.SecretKey))
+                        if (!string.IsNullOrEmpty(clsLoginData.ProxyIpAddress))
                         {
-                            textBox_IpAddress.Text = clsLoginData.SecretKey;
+                            textBox_IpAddress.Text = clsLoginData.ProxyIpAddress;
                         }
 
                         if (!string.IsNullOrEmpty(clsLoginData.Port))
