@@ -19,7 +19,7 @@ namespace Networking
         {
             if (!IsAlreadyRunning())
             {
-                Logger.WriteLog(1, Logger.LOG_MGT_APP_HEADER, StringPool.GetString55());
+                Logger.WriteLog(LogMsgType.Info, Logger.LOG_MGT_APP_HEADER, StringPool.GetString55());
                 Application.EnableVisualStyles();
                 Application.SetCompatibleTextRenderingDefault(false);
                 Application.Run(new PreMgtApp());
@@ -38,14 +38,14 @@ namespace Networking
                 if (Process.GetProcessesByName(Path.GetFileNameWithoutExtension(Assembly.GetEntryAssembly().Location)).Length > 1)
                 {
                     isRunning = true;
-                    Logger.WriteLog(1, Logger.LOG_MGT_APP_HEADER, StringPool.GetString56());
+                    Logger.WriteLog(LogMsgType.Info, Logger.LOG_MGT_APP_HEADER, StringPool.GetString56());
                 }
 
                 return isRunning;
             }
             catch (Exception ex)
             {
-                Logger.WriteLog(3, Logger.LOG_MGT_APP_HEADER, ex.ToString());
+                Logger.WriteLog(LogMsgType.Error, Logger.LOG_MGT_APP_HEADER, ex.ToString());
                 return isRunning;
             }
         }

@@ -83,7 +83,7 @@ namespace PrecisionManagementApp
             catch (Exception ex)
             {
                 //Log into file
-                Logger.WriteLog(3, Logger.LOG_MGT_APP_HEADER, StringPool.GetString3() + ex.ToString());
+                Logger.WriteLog(LogMsgType.Error, Logger.LOG_MGT_APP_HEADER, StringPool.GetString3() + ex.ToString());
                 this.Close();
             }
         }
@@ -109,7 +109,7 @@ namespace PrecisionManagementApp
             }
             catch (Exception ex)
             {
-                Logger.WriteLog(3, Logger.LOG_MGT_APP_HEADER, StringPool.GetString5() + ex.ToString());
+                Logger.WriteLog(LogMsgType.Error, Logger.LOG_MGT_APP_HEADER, StringPool.GetString5() + ex.ToString());
             }
             finally
             {
@@ -132,7 +132,7 @@ namespace PrecisionManagementApp
             }
             catch (Exception ex)
             {
-                Logger.WriteLog(3, Logger.LOG_MGT_APP_HEADER, StringPool.GetString7() + ex.ToString());
+                Logger.WriteLog(LogMsgType.Error, Logger.LOG_MGT_APP_HEADER, StringPool.GetString7() + ex.ToString());
                 this.Close();
             }
         }
@@ -151,7 +151,7 @@ namespace PrecisionManagementApp
             }
             catch (Exception ex)
             {
-                Logger.WriteLog(3, Logger.LOG_MGT_APP_HEADER, StringPool.GetString8() + ex.ToString());
+                Logger.WriteLog(LogMsgType.Error, Logger.LOG_MGT_APP_HEADER, StringPool.GetString8() + ex.ToString());
                 this.Close();
                 MessageBox.Show(StringPool.GetString9());
             }
@@ -172,7 +172,7 @@ namespace PrecisionManagementApp
             }
             catch (Exception ex)
             {
-                Logger.WriteLog(3, Logger.LOG_MGT_APP_HEADER, StringPool.GetString10() + ex.ToString());
+                Logger.WriteLog(LogMsgType.Error, Logger.LOG_MGT_APP_HEADER, StringPool.GetString10() + ex.ToString());
 
                 //Close the form on its UI thread.
                 this.Invoke(new MethodInvoker(Close));
@@ -190,7 +190,7 @@ namespace PrecisionManagementApp
             }
             catch (Exception ex)
             {
-                Logger.WriteLog(3, Logger.LOG_MGT_APP_HEADER, StringPool.GetString11() + ex.ToString());
+                Logger.WriteLog(LogMsgType.Error, Logger.LOG_MGT_APP_HEADER, StringPool.GetString11() + ex.ToString());
                 this.Close();
             }
         }

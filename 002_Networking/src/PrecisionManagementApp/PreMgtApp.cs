@@ -146,14 +146,14 @@ namespace PrecisionManagementApp
             {
                 if (socket.Connected)
                 {
-                    Logger.WriteLog(1, Logger.LOG_MGT_APP_HEADER, StringPool.GetString28());
+                    Logger.WriteLog(LogMsgType.Info, Logger.LOG_MGT_APP_HEADER, StringPool.GetString28());
                     NetworkStream stream = new NetworkStream(socket);
 
                     //Get the stream writer.
                     sw = new StreamWriter(stream);
                     sr = new StreamReader(stream);
 
-                    Logger.WriteLog(1, Logger.LOG_MGT_APP_HEADER, StringPool.GetString29());
+                    Logger.WriteLog(LogMsgType.Info, Logger.LOG_MGT_APP_HEADER, StringPool.GetString29());
 
                     if (chararray == null || chararray.Length < socket.ReceiveBufferSize)
                     {
@@ -191,20 +191,20 @@ namespace PrecisionManagementApp
 
                     if (recv_string_data.Contains(StringPool.GetString30()))
                     {
-                        Logger.WriteLog(1, Logger.LOG_MGT_APP_HEADER, StringPool.GetString31());
+                        Logger.WriteLog(LogMsgType.Info, Logger.LOG_MGT_APP_HEADER, StringPool.GetString31());
 
                         //Copy the point data to Input from data received.
                         parminput.parseString(recv_string_data);
                     }
                     else
                     {
-                        Logger.WriteLog(1, Logger.LOG_MGT_APP_HEADER, StringPool.GetString32());
+                        Logger.WriteLog(LogMsgType.Info, Logger.LOG_MGT_APP_HEADER, StringPool.GetString32());
                         device = recv_string_data.Substring(0, Math.Min(9, recv_string_data.Length));
                     }
 
                     if (parminput.RequestType.Equals(Constants.DOWNLOAD_FILE_REQUEST, StringComparison.InvariantCultureIgnoreCase))
                     {
-                        Logger.WriteLog(1, Logger.LOG_MGT_APP_HEADER, StringPool.GetString33());
+                        Logger.WriteLog(LogMsgType.Info, Logger.LOG_MGT_APP_HEADER, StringPool.GetString33());
 
                         //Launch the download GUI form.
                         LaunchDownLoadForm(parminput.Downloadlink);
@@ -215,12 +215,12 @@ namespace PrecisionManagementApp
                     }
                     else if (parminput.RequestType.Equals(Constants.SEND_HTTP_REQUEST, StringComparison.InvariantCultureIgnoreCase))
                     {
-                        Logger.WriteLog(1, Logger.LOG_MGT_APP_HEADER, StringPool.GetString35());
+                        Logger.WriteLog(LogMsgType.Info, Logger.LOG_MGT_APP_HEADER, StringPool.GetString35());
 
                         if (string.IsNullOrEmpty(parminput.Requestxml) ||
                             string.IsNullOrEmpty(parminput.Requesturl))
                         {
-                            Logger.WriteLog(1, Logger.LOG_MGT_APP_HEADER, StringPool.GetString36());
+                            Logger.WriteLog(LogMsgType.Info, Logger.LOG_MGT_APP_HEADER, StringPool.GetString36());
 
                             //Output
                             paramoutput = new OutputParam();
@@ -228,7 +228,7 @@ namespace PrecisionManagementApp
                         }
                         else
                         {
-                            Logger.WriteLog(1, Logger.LOG_MGT_APP_HEADER, StringPool.GetString37());
+                            Logger.WriteLog(LogMsgType.Info, Logger.LOG_MGT_APP_HEADER, StringPool.GetString37());
 
                             //Output
                             paramoutput = new OutputParam();
@@ -240,7 +240,7 @@ namespace PrecisionManagementApp
                             if (string.IsNullOrEmpty(response))
                             {
 
-                                Logger.WriteLog(1, Logger.LOG_MGT_APP_HEADER, StringPool.GetString38());
+                                Logger.WriteLog(LogMsgType.Info, Logger.LOG_MGT_APP_HEADER, StringPool.GetString38());
 
                                 //Output
                                 paramoutput.ReqType = parminput.RequestType;
@@ -248,7 +248,7 @@ namespace PrecisionManagementApp
                             }
                             else
                             {
-                                Logger.WriteLog(1, Logger.LOG_MGT_APP_HEADER, StringPool.GetString40());
+                                Logger.WriteLog(LogMsgType.Info, Logger.LOG_MGT_APP_HEADER, StringPool.GetString40());
 
                                 //Output
                                 paramoutput.ReqType = parminput.RequestType;
@@ -263,7 +263,7 @@ namespace PrecisionManagementApp
                              device.Contains(Constants.DEVICE_DEFAULT))
                     {
 
-                        Logger.WriteLog(1, Logger.LOG_MGT_APP_HEADER, StringPool.GetString41());
+                        Logger.WriteLog(LogMsgType.Info, Logger.LOG_MGT_APP_HEADER, StringPool.GetString41());
 
                         //Show the received status in the tray notification, on the thread that owns the
                         //icon: Mono paints a balloon only on the thread that created it.
@@ -275,7 +275,7 @@ namespace PrecisionManagementApp
                     }
                     else
                     {
-                        Logger.WriteLog(1, Logger.LOG_MGT_APP_HEADER, StringPool.GetString42());
+                        Logger.WriteLog(LogMsgType.Info, Logger.LOG_MGT_APP_HEADER, StringPool.GetString42());
 
                         //Output
                         paramoutput = new OutputParam();
@@ -299,7 +299,7 @@ namespace PrecisionManagementApp
             }
             catch (Exception ex)
             {
-                Logger.WriteLog(3, Logger.LOG_MGT_APP_HEADER, StringPool.GetString43() + ex.ToString());
+                Logger.WriteLog(LogMsgType.Error, Logger.LOG_MGT_APP_HEADER, StringPool.GetString43() + ex.ToString());
             }
             finally
             {
@@ -318,7 +318,7 @@ namespace PrecisionManagementApp
         {
             try
             {
-                Logger.WriteLog(3, Logger.LOG_MGT_APP_HEADER, StringPool.GetString44());
+                Logger.WriteLog(LogMsgType.Error, Logger.LOG_MGT_APP_HEADER, StringPool.GetString44());
 
                 DownLoadGUI downloadObj = new DownLoadGUI(url);
                 Thread thread = new Thread(() => DisplayDownloadForm(downloadObj));
@@ -327,7 +327,7 @@ namespace PrecisionManagementApp
             }
             catch (Exception ex)
             {
-                Logger.WriteLog(3, Logger.LOG_MGT_APP_HEADER, StringPool.GetString45() + ex.ToString());
+                Logger.WriteLog(LogMsgType.Error, Logger.LOG_MGT_APP_HEADER, StringPool.GetString45() + ex.ToString());
             }
         }
 
@@ -340,7 +340,7 @@ namespace PrecisionManagementApp
             }
             catch (Exception ex)
             {
-                Logger.WriteLog(3, Logger.LOG_MGT_APP_HEADER, ex.ToString());
+                Logger.WriteLog(LogMsgType.Error, Logger.LOG_MGT_APP_HEADER, ex.ToString());
             }
         }
 
@@ -348,7 +348,7 @@ namespace PrecisionManagementApp
         {
             try
             {
-                Logger.WriteLog(1, Logger.LOG_MGT_APP_HEADER, StringPool.GetString46());
+                Logger.WriteLog(LogMsgType.Info, Logger.LOG_MGT_APP_HEADER, StringPool.GetString46());
 
                 this.WindowState = FormWindowState.Minimized;
                 this.ShowInTaskbar = false;
@@ -356,14 +356,14 @@ namespace PrecisionManagementApp
                 //Open the systray notification icon.
                 miniNotificationIcon(StringPool.GetString39());
 
-                Logger.WriteLog(1, Logger.LOG_MGT_APP_HEADER, StringPool.GetString47());
+                Logger.WriteLog(LogMsgType.Info, Logger.LOG_MGT_APP_HEADER, StringPool.GetString47());
 
                 //Start the socket communication
                 new Thread(() => startSocketConnection()).Start();
 
                 this.Hide();
 
-                Logger.WriteLog(1, Logger.LOG_MGT_APP_HEADER, StringPool.GetString48());
+                Logger.WriteLog(LogMsgType.Info, Logger.LOG_MGT_APP_HEADER, StringPool.GetString48());
             }
             catch (Exception ex)
             {
@@ -397,7 +397,7 @@ namespace PrecisionManagementApp
             catch (Exception ex)
             {
                 //Log into file
-                Logger.WriteLog(3, Logger.LOG_MGT_SERVICE_HEADER, StringPool.GetString50() + ex.ToString());
+                Logger.WriteLog(LogMsgType.Error, Logger.LOG_MGT_SERVICE_HEADER, StringPool.GetString50() + ex.ToString());
 
                 encoderesult = string.Empty;
             }
@@ -432,7 +432,7 @@ namespace PrecisionManagementApp
             catch (Exception ex)
             {
                 //Log into file
-                Logger.WriteLog(3, Logger.LOG_MGT_SERVICE_HEADER, StringPool.GetString51() + ex.ToString());
+                Logger.WriteLog(LogMsgType.Error, Logger.LOG_MGT_SERVICE_HEADER, StringPool.GetString51() + ex.ToString());
 
                 decoderesult = string.Empty;
             }

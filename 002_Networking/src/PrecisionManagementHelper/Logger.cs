@@ -32,11 +32,6 @@ namespace PrecisionManagementHelper
 
         public static void WriteLog(LogMsgType type, string header, string text)
         {
-            WriteLog((int)type, header, text);
-        }
-
-        public static void WriteLog(int type, string header, string text)
-        {
             try
             {
                 if (s_logStatus != 0)
@@ -44,7 +39,7 @@ namespace PrecisionManagementHelper
                     lock (s_sync)
                     {
                         File.AppendAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "MgtApp.log"),
-                            string.Format("{0:yyyy-MM-dd HH:mm:ss.fff} {1} {2}: {3}{4}", DateTime.Now, (LogMsgType)type, header, text, Environment.NewLine));
+                            string.Format("{0:yyyy-MM-dd HH:mm:ss.fff} {1} {2}: {3}{4}", DateTime.Now, type, header, text, Environment.NewLine));
                     }
                 }
             }
