@@ -261,7 +261,7 @@ namespace NorvoRa
                 {
                     objOutDataglobal = new OutputParam();
                     objOutDataglobal.txno = objInData.txno;
-                    this.pbFPImage.Image = (Image)Resources2.SuccessBitmap;
+                    this.pbFPImage.Image = Resources2.SuccessBitmap;
                     // Blocks the calling thread for half a second so the success image is shown
                     // before the buttons appear.
                     Thread.Sleep(500);
@@ -359,7 +359,7 @@ namespace NorvoRa
                 {
                     if (bCaptureCompleated)
                     {
-                        this.pbFPImage.Image = (Image)Resources2.SuccessBitmap;
+                        this.pbFPImage.Image = Resources2.SuccessBitmap;
                         bCaptureCompleated = false;
                         // After the third of three fingers, fpCount becomes 4, which exceeds
                         // fCount, so packaging runs. GetFinger(4) still returns a finger name, but
@@ -386,7 +386,7 @@ namespace NorvoRa
                     // The flag is cleared so a later capture attempt starts with a fresh state.
                     if (bCaptureFailed)
                     {
-                        this.pbFPImage.Image = (Image)Resources2.SuccessBitmap;
+                        this.pbFPImage.Image = Resources2.SuccessBitmap;
                         bCaptureFailed = false;
                         break;
                     }
@@ -427,13 +427,13 @@ namespace NorvoRa
                     btnClose.Enabled = flag;
                     if (flag)
                     {
-                        btnClose.BackgroundImage = (Image)Resources2.LogoBitmap;
-                        btnSecondary.BackgroundImage = (Image)Resources2.ErrorBitmap;
+                        btnClose.BackgroundImage = Resources2.LogoBitmap;
+                        btnSecondary.BackgroundImage = Resources2.ErrorBitmap;
                     }
                     else
                     {
-                        btnClose.BackgroundImage = (Image)Resources2.ScannerBitmap;
-                        btnSecondary.BackgroundImage = (Image)Resources2.DeviceBitmap;
+                        btnClose.BackgroundImage = Resources2.ScannerBitmap;
+                        btnSecondary.BackgroundImage = Resources2.DeviceBitmap;
                     }
                 }
                 ));
@@ -512,7 +512,7 @@ namespace NorvoRa
         {
             try
             {
-                pbFPImage.Image = (Image)Resources2.FingerBitmap;
+                pbFPImage.Image = Resources2.FingerBitmap;
                 // Two background threads are started: one captures and one waits for the result.
                 // Marking them as background threads means they do not keep the process alive once
                 // the window closes.
@@ -595,7 +595,7 @@ namespace NorvoRa
             // 
             this.pbFPImage.BackColor = System.Drawing.Color.Transparent;
             this.pbFPImage.BackgroundImageLayout = System.Windows.Forms.ImageLayout.None;
-            this.pbFPImage.Image = (Image)Resources2.FingerBitmap;
+            this.pbFPImage.Image = Resources2.FingerBitmap;
             this.pbFPImage.Location = new System.Drawing.Point(97, 128);
             this.pbFPImage.Margin = new System.Windows.Forms.Padding(4);
             this.pbFPImage.Name = "pbFPImage";
