@@ -88,9 +88,9 @@ namespace PrecisionManagementApp
             }
         }
 
-        private string GetUrlFileName(string Url)
+        private string GetUrlFileName(string folder)
         {
-            string absoluteurl = string.Empty;
+            string absolutepath = string.Empty;
             string filename = string.Empty;
             try
             {
@@ -104,7 +104,7 @@ namespace PrecisionManagementApp
 
                 if (!string.IsNullOrEmpty(filename.TrimEnd()))
                 {
-                    absoluteurl = Url + StringPool.GetString4() + filename;
+                    absolutepath = folder + StringPool.GetString4() + filename;
                 }
             }
             catch (Exception ex)
@@ -116,7 +116,7 @@ namespace PrecisionManagementApp
                 filename = string.Empty;
             }
 
-            return absoluteurl;
+            return absolutepath;
         }
 
         private void btn_cancel_Click(object sender, EventArgs e)
